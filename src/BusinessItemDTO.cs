@@ -1,0 +1,15 @@
+/*
+ * Holds one trade offer between two users: item, amount and price.
+ */
+using System.Net.WebSockets;
+
+
+public class BusinessItemDTO
+{
+    public int id;
+    public int user1Id;
+    public int user2Id;
+    public int itemId;
+    public int amount;
+    public int price;
+}

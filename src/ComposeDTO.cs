@@ -1,0 +1,17 @@
+/*
+ * Holds one crafting recipe: two input items, the product and a success rate.
+ */
+using System;
+using System.Net.WebSockets;
+
+using System;
+
+[System.Serializable]
+public class ComposeDTO
+{
+    public int id;
+    public int item1Id;
+    public int item2Id;
+    public int productId;
+    public int successRate;
+}

@@ -1,0 +1,7 @@
+namespace Hotfix
+{
+    /// <summary>
+    /// 游戏事件
+    /// </summary>
+    public delegate void GameEventDelegate();
+}

@@ -1,0 +1,169 @@
+using System.Collections;
+using System.Collections.Generic;
+using Hotfix;
+using LitJson;
+using Model;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+public class LotteryPanel : MonoBehaviour
+{
+    public Button backBtn;
+    public Text info1Text;
+    public Button lottery1Btn;
+    public Text lottery1Text;
+    public Button lottery2Btn;
+    public Text lottery2Text;
+    public GameObject content;
+
+    private void Awake()
+    {
+        InitPanel();
+    }
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+        info1Text.text = "卡池：" + UserData.lotteryPoolData.id + "\n" +
+                         "资产：" + UserData.userData.money;
+    }
+
+    public void InitPanel()
+    {
+        backBtn = GameUtil.GetChildComponent<Button>(gameObject, "BackBtn");
+        info1Text = GameUtil.GetChildComponent<Text>(gameObject, "Info1");
+
+        lottery1Btn = GameUtil.GetChildComponent<Button>(gameObject, "Lottery1Btn");
+        lottery1Text = GameUtil.GetChildComponent<Text>(gameObject, "Lottery1Btn", "Text");
+        lottery2Btn = GameUtil.GetChildComponent<Button>(gameObject, "Lottery2Btn");
+        lottery2Text = GameUtil.GetChildComponent<Text>(gameObject, "Lottery2Btn", "Text");
+        content = GameUtil.GetChildGameObject(gameObject, "Scroll View", "Viewport", "Content");
+
+        backBtn.onClick.AddListener(OnHidePanel);
+        lottery1Btn.onClick.AddListener(OnLottery1Btn);
+        lottery2Btn.onClick.AddListener(OnLottery2Btn);
+
+        foreach (var x in UserData.lotteryItemList)
+        {
+            var go = Model.IO.assetManager.LoadGameObject("LotteryBtn", false, true, content.transform, "UI", "Btn");
+            GameUtil.AddComponent<LotteryBtn>(go).InitBtn(x);
+        }
+
+        info1Text.text = "卡池：" + UserData.lotteryPoolData.id + "\n" +
+                         "资产：" + UserData.userData.money;
+        lottery1Text.text = "消耗" + UserData.lotteryPoolData.id * 500 + "*10";
+        lottery2Text.text = "消耗" + UserData.lotteryPoolData.id * 500 + "*100";
+    }
+
+    public void RefreshMoney()
+    {
+        info1Text.text = "卡池：" + UserData.lotteryPoolData.id + "\n" +
+                         "资产：" + UserData.userData.money;
+    }
+
+    public void OnLottery1Btn()
+    {
+        if (UserData.userData.money >= UserData.lotteryPoolData.id * 500 * 10)
+        {
+            UserData.userData.money -= UserData.lotteryPoolData.id * 500 * 10;
+            backBtn.interactable = false;
+            lottery1Btn.interactable = false;
+            lottery2Btn.interactable = false;
+            StartCoroutine(GetLottery(10));
+        }
+        else
+        {
+            Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>------资金不够------</size></color>",
+                new Vector2(0, 600), new Vector2(0, 320), 2, null);
+        }
+    }
+
+    public void OnLottery2Btn()
+    {
+        if (UserData.userData.money >= UserData.lotteryPoolData.id * 500 * 100)
+        {
+            UserData.userData.money -= UserData.lotteryPoolData.id * 500 * 100;
+            backBtn.interactable = false;
+            lottery1Btn.interactable = false;
+            lottery2Btn.interactable = false;
+            StartCoroutine(GetLottery(100));
+        }
+        else
+        {
+            Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>------资金不够------</size></color>",
+                new Vector2(0, 600), new Vector2(0, 320), 2, null);
+        }
+    }
+
+    public IEnumerator GetLottery(int amount)
+    {
+        yield return StartCoroutine(Util.SetMoney());
+
+        var url = "http://203.0.113.10:" + 8888 + "/GetLottery?amount=" +
+                  amount;
+        url = System.Uri.EscapeUriString(url);
+        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        yield return webRequest.SendWebRequest();
+        if (webRequest.isNetworkError || webRequest.isHttpError)
+        {
+            backBtn.interactable = true;
+            lottery1Btn.interactable = true;
+            lottery2Btn.interactable = true;
+            Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",
+                new Vector2(0, 600), new Vector2(0, 320), 2, null);
+            Debug.Log(webRequest.error);
+        }
+        else
+        {
+            backBtn.interactable = true;
+            lottery1Btn.interactable = true;
+            lottery2Btn.interactable = true;
+            var responseJson = webRequest.downloadHandler.text;
+            var response = JsonMapper.ToObject<SocketModel>(responseJson);
+
+            if (string.IsNullOrEmpty((string)response.message))
+            {
+                Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>------资金不够------</size></color>",
+                    new Vector2(0, 600), new Vector2(0, 320), 2, null);
+                yield break;
+            }
+
+            var arr = JsonMapper.ToObject<int[]>((string)response.message);
+            GameUtil.GetComponent<PrizePanel>(Hotfix.IO.panelManager.OpenPanel(PanelType.Prize).container)
+                .InitPanel(arr);
+
+            var lv = UserData.userData.level;
+            yield return StartCoroutine(Util.GetUserData());
+            RefreshMoney();
+            yield return StartCoroutine(Util.GetUserItemData());
+            if (lv != UserData.userData.level)
+            {
+                yield return StartCoroutine(Util.GetLotteryPoolData());
+                yield return StartCoroutine(Util.GetComposeData());
+                yield return StartCoroutine(Util.GetLotteryItemData());
+
+                foreach (Transform go in content.transform)
+                {
+                    GameUtil.SafeDestroy(go.gameObject);
+                }
+
+                foreach (var x in UserData.lotteryItemList)
+                {
+                    var go = Model.IO.assetManager.LoadGameObject("LotteryBtn", false, true, content.transform, "UI", "Btn");
+                    GameUtil.AddComponent<LotteryBtn>(go).InitBtn(x);
+                }
+            }
+
+            GameUtil.GetComponent<MainPanel>(Hotfix.IO.panelManager.GetPanelInfo(PanelType.Main).container).InitUser();
+        }
+    }
+
+    public void OnHidePanel()
+    {
+        Hotfix.IO.panelManager.ClearPanel(PanelType.Lottery);
+    }
+}

@@ -1,0 +1,21 @@
+using Hotfix;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MarketPanel : MonoBehaviour
+{
+    void Awake()
+    {
+        InitPanel();
+    }
+
+    public void InitPanel()
+    {
+        GameUtil.GetChildComponent<Button>(gameObject, "BackBtn").onClick.AddListener(OnHidePanel);
+    }
+
+    public void OnHidePanel()
+    {
+        Hotfix.IO.panelManager.ClearPanel(PanelType.Market);
+    }
+}
