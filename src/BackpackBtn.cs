@@ -126,7 +126,7 @@ public class BackpackBtn : MonoBehaviour
     /// </summary>
     public IEnumerator AddBusinessItemData()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/AddBusinessItemData?itemId=" + data.itemId + "&amount=" + data.amount + "&price=" + 100);
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/AddBusinessItemData?itemId=" + data.itemId + "&amount=" + data.amount + "&price=" + 100);
 
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();

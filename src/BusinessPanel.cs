@@ -46,8 +46,7 @@ public class BusinessPanel : MonoBehaviour
 
     public void OnGetMarketBusinessItemDataBtn()
     {
-
-
+        StartCoroutine(GetMarketBusinessItemData());
     }
 
 
@@ -62,7 +61,7 @@ public class BusinessPanel : MonoBehaviour
 
     public IEnumerator GetMarketBusinessItemData()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/GetMarketBusinessItemData");
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetMarketBusinessItemData");
 
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
@@ -84,7 +83,7 @@ public class BusinessPanel : MonoBehaviour
                 BusinessItemDTO[] list = JsonMapper.ToObject<BusinessItemDTO[]>((string)model.message);
                 foreach (var item in list)
                 {
-                    GameUtil.AddComponent<BusinessItemBtn>(Model.IO.assetManager.LoadGameObject("RankingBtn", false, true, content.transform, "UI", "Btn")).InitBtn(item);
+                    GameUtil.AddComponent<BusinessItemBtn>(Model.IO.assetManager.LoadGameObject("BusinessItemBtn", false, true, content.transform, "UI", "Btn")).InitBtn(item);
                 }
             }
         }
@@ -96,7 +95,7 @@ public class BusinessPanel : MonoBehaviour
     /// </summary>
     public IEnumerator GetBusinessItemData()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/GetBusinessItemData");
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetBusinessItemData");
 
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Hotfix;
-using Hotfix.Config;
 using LitJson;
 using Model;
 using UnityEngine;
@@ -276,7 +275,7 @@ public class ComposePanel : MonoBehaviour
     {
         //先重新获取金币
         yield return StartCoroutine(Util.SetMoney());
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/Compose?itemId=" + data.id);
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/Compose?itemId=" + data.id);
         UnityWebRequest webRequest;
 
         webRequest = UnityWebRequest.Get(url);

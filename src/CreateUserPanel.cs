@@ -1,6 +1,5 @@
 using System.Collections;
 using Hotfix;
-using Hotfix.Config;
 using LitJson;
 using Model;
 using UnityEngine;
@@ -53,7 +52,7 @@ public class CreateUserPanel : MonoBehaviour
         form.AddField("companyName", userCompanyInput.text);
         form.AddField("accountId", UserData.accountId);
         //发送给我们的服务器，向数据库插入一条账号数据
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/RegisterUser");
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RegisterUser");
 
         UnityWebRequest webRequest;
         webRequest = UnityWebRequest.Post(url, form);

@@ -1,6 +1,5 @@
 using System.Collections;
 using Hotfix;
-using Hotfix.Config;
 using LitJson;
 using Model;
 using UnityEngine;
@@ -79,7 +78,7 @@ public class LoginPanel : MonoBehaviour
     {
         var form = new WWWForm();
         form.AddField("version", assetManager.LoadAssetData<TextAsset>("Version", ".txt", false, true, "Text").text);
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/CheckServerVersion");
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/CheckServerVersion");
 
         UnityWebRequest webRequest;
         webRequest = UnityWebRequest.Post(url, form);
@@ -111,7 +110,7 @@ public class LoginPanel : MonoBehaviour
     
     public IEnumerator UserStatus()
     {
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/");
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/");
         UnityWebRequest webRequest;
 
         webRequest = UnityWebRequest.Get(url);
@@ -150,7 +149,7 @@ public class LoginPanel : MonoBehaviour
         var form = new WWWForm();
         form.AddField("account", accountInput.text);
         form.AddField("password", passwordInput.text);
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/LoginAccount");
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/LoginAccount");
 
         UnityWebRequest webRequest;
         webRequest = UnityWebRequest.Post(url, form);
@@ -196,7 +195,7 @@ public class LoginPanel : MonoBehaviour
     {
         var form = new WWWForm();
         form.AddField("accountId", UserData.accountId);
-        string url = System.Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/LoginUser");
+        string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/LoginUser");
 
         UnityWebRequest webRequest;
         webRequest = UnityWebRequest.Post(url, form);

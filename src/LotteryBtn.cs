@@ -1,5 +1,4 @@
 using Hotfix;
-using Hotfix.Config;
 using LitJson;
 using Model;
 using UnityEngine;

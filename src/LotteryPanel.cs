@@ -103,7 +103,7 @@ public class LotteryPanel : MonoBehaviour
     {
         yield return StartCoroutine(Util.SetMoney());
 
-        var url = "http://203.0.113.10:" + 8888 + "/GetLottery?amount=" +
+        var url = "http://" + Util.gameIP + ":" + Util.gamePort + "/GetLottery?amount=" +
                   amount;
         url = System.Uri.EscapeUriString(url);
         UnityWebRequest webRequest = UnityWebRequest.Get(url);

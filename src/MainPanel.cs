@@ -596,7 +596,7 @@ public class MainPanel : MonoBehaviour
     public IEnumerator UseUserItem(int node, BackpackDrag drag)
     {
         yield return StartCoroutine(Util.SetMoney());
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/UseUserItem?" + "node=" + node + "&userItemId=" + drag.data.id);
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/UseUserItem?" + "node=" + node + "&userItemId=" + drag.data.id);
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -626,7 +626,7 @@ public class MainPanel : MonoBehaviour
     //移除节点请求
     public IEnumerator RemoveNode(int node)
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/RemoveNode?" + "node=" + node);
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RemoveNode?" + "node=" + node);
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -692,7 +692,7 @@ public class MainPanel : MonoBehaviour
     //获取离线收益请求
     public IEnumerator GetOfflineMoney()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/GetOfflineMoney");
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetOfflineMoney");
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -716,7 +716,7 @@ public class MainPanel : MonoBehaviour
     //心跳检测
     public static IEnumerator HeartBeat()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/HeartBeat");
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/HeartBeat");
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)

@@ -26,7 +26,7 @@ public class RankingPanel : MonoBehaviour
 
     public IEnumerator GetRankingData()
     {
-        string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/GetRankingData?type=money");
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetRankingData?type=money");
 
         UnityWebRequest webRequest = UnityWebRequest.Get(url);
 

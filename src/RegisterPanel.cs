@@ -52,7 +52,7 @@ public class RegisterPanel : MonoBehaviour
             form.AddField("phone", phoneInput.text);
 
             //传入默认http请求协议必须为小写
-            string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/RegisterAccount");
+            string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RegisterAccount");
 
             UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
@@ -99,7 +99,7 @@ public class RegisterPanel : MonoBehaviour
                 form.AddField("checkCode", code);
 
                 //传入默认http请求协议必须为小写
-                string url = Uri.EscapeUriString("http://203.0.113.10:" + 8888 + "/CheckCode");
+                string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/CheckCode");
 
                 UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 

@@ -10,7 +10,7 @@ using Model;
 namespace Hotfix
 {
     public static class Util{
-        public const string gameIP = "203.0.113.10";
+        public static readonly string gameIP = System.Environment.GetEnvironmentVariable("GAME_IP") ?? "203.0.113.10";
         public const int gamePort = 8888;
 
         /// <summary>
