@@ -253,7 +253,7 @@ public class JobTests : Play
         See("OfflineInfoPanel");
         int money = UserData.userData.money;
         Click("OfflineInfoPanel/GetDoubleBtn");
-        Assert.True(Until(() => !Screen.Contains("OfflineInfoPanel")));
+        Assert.True(Until(() => Hotfix.IO.panelManager.GetPanelInfo(PanelType.OfflineInfo) == null));
         Assert.InRange(UserData.userData.money - money, gain * 100, gain * 110);
         Assert.InRange(ServerMoney() - money, gain * 100, gain * 110);
     }
