@@ -323,6 +323,8 @@ public class JobTests : Play
         See("LoginPanel");
         Hotfix.IO.manager.StartCoroutine(Util.LoginUserOut());
         See("未登录");
+        Run(2.1f);
+        Assert.DoesNotContain("未登录", Screen);
         Assert.False(Application.quitRequested);
         Server("/LoginAccount?account=13800000000&password=123456");
         Hotfix.IO.manager.StartCoroutine(Util.LoginUserOut());
@@ -367,6 +369,7 @@ public class JobTests : Play
         listener.Start();
         var net = new ClientNet("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
         using var peer = listener.AcceptTcpClient();
+        peer.ReceiveTimeout = 5000;
         SendTool.Instance.Send(net, 1, 2, 3, new LotteryPoolDTO { id = 4, level = 5 });
         var bytes = new byte[4 + 9 + 18];
         int read = 0;
