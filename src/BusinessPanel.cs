@@ -1,9 +1,9 @@
 /*
  * Trade screen that shows the player's money and fills a scrolling list with offers fetched over
  * HTTP. The user button starts GetBusinessItemData. That coroutine requests the list and unwraps a
- * SocketModel JSON reply whose message is itself a JSON array of BusinessItemDTO. It then adds one
- * UserBusinessItemBtn for each offer. GetMarketBusinessItemData builds BusinessItemBtn entries the
- * same way. A failed request shows a tip instead of entries.
+ * SocketModel JSON reply whose message is itself a JSON array of BusinessItemDTO. It then replaces
+ * the listed entries with one UserBusinessItemBtn for each offer. GetMarketBusinessItemData builds
+ * BusinessItemBtn entries the same way. A failed request shows a tip instead of entries.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -76,6 +76,10 @@ public class BusinessPanel : MonoBehaviour
             // The reply is a SocketModel JSON object whose message holds the offer array as a JSON
             // string, so the text is parsed twice.
             SocketModel model = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
+            foreach (Transform go in content.transform)
+            {
+                GameUtil.SafeDestroy(go.gameObject);
+            }
             // The cast requires message to be a string or null; an empty or missing message adds
             // no entries.
             if (!string.IsNullOrEmpty((string)model.message))
@@ -110,6 +114,10 @@ public class BusinessPanel : MonoBehaviour
         else
         {
             SocketModel model = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
+            foreach (Transform go in content.transform)
+            {
+                GameUtil.SafeDestroy(go.gameObject);
+            }
             if (!string.IsNullOrEmpty((string)model.message))
             {
                 BusinessItemDTO[] list = JsonMapper.ToObject<BusinessItemDTO[]>((string)model.message);

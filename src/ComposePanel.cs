@@ -105,6 +105,7 @@ public class ComposePanel : MonoBehaviour
 
     public void SetItem(ItemDTO data1,ItemDTO data2,ItemDTO data3)
     {
+        data = null;
         switch (data1.type)
         {
             case 1:

@@ -113,6 +113,7 @@ public class LotteryPanel : MonoBehaviour
             backBtn.interactable = true;
             lottery1Btn.interactable = true;
             lottery2Btn.interactable = true;
+            UserData.userData.money += UserData.lotteryPoolData.id * 500 * amount;
             Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",
                 new Vector2(0, 600), new Vector2(0, 320), 2, null);
             Debug.Log(webRequest.error);
@@ -127,6 +128,8 @@ public class LotteryPanel : MonoBehaviour
 
             if (string.IsNullOrEmpty((string)response.message))
             {
+                UserData.userData.money += UserData.lotteryPoolData.id * 500 * amount;
+                StartCoroutine(Util.SetMoney());
                 Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>------资金不够------</size></color>",
                     new Vector2(0, 600), new Vector2(0, 320), 2, null);
                 yield break;

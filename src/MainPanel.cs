@@ -601,6 +601,7 @@ public class MainPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
+            mask.SetActive(false);
             Model.IO.tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>", new Vector2(0, 600), new Vector2(0, 320), 2);
             Debug.Log(webRequest.error);
         }

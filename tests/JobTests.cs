@@ -188,6 +188,10 @@ public class JobTests : Play
         Assert.Equal("解析失败", TextOf(content + "ComposeBtn#4/Amount"));
         Click(content + "ComposeBtn");
         Assert.Equal("可合成 | 消耗200", TextOf("ComposePanel/Info2"));
+        Click(content + "ComposeBtn#4");
+        Click("ComposePanel/ComposeBtn");
+        See("无法合成");
+        Click(content + "ComposeBtn");
         Click("ComposePanel/ComposeBtn");
         See("------手机------");
         Assert.True(Until(() => TextOf(content + "ComposeBtn/Amount") == "持有 | " + UserData.useritemDic.Values.Where(i => i.itemId == 3).Sum(i => i.amount)));
@@ -226,6 +230,7 @@ public class JobTests : Play
         Assert.Equal("价格 | 800", TextOf(content + "BusinessItemBtn/Price"));
         Click("BusinessPanel/UserBtn");
         See("UserBusinessItemBtn");
+        Assert.Single(EngineHost.Children(Find(content.TrimEnd('/')).transform));
         Assert.Contains(UserData.itemDic[entry.data.itemId].name, TextOf(content + "UserBusinessItemBtn/Info"));
         Assert.Equal("数量 | " + entry.data.amount, TextOf(content + "UserBusinessItemBtn/Amount"));
         Assert.Equal("价格 | 100", TextOf(content + "UserBusinessItemBtn/Price"));

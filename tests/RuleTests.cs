@@ -63,6 +63,12 @@ public class RuleTests : Play
         Assert.Equal(10000, UserData.userData.money);
         Assert.DoesNotContain("PrizePanel", Screen);
         Assert.Empty(UserData.useritemDic);
+
+        server.Dispose();
+        Click("LotteryPanel/Lottery1Btn");
+        See("服务器走丢了");
+        Assert.True(Until(() => Find("LotteryPanel/Lottery1Btn").GetComponent<Button>().interactable));
+        Assert.Equal(10000, UserData.userData.money);
     }
 
     [Fact]
@@ -121,6 +127,12 @@ public class RuleTests : Play
         Assert.Equal(-1, UserData.userData.node5Id);
         Assert.Equal("解析失败 | ------------", TextOf("MainPanel/Node5Btn/Text"));
         Assert.Equal(owned, UserData.useritemDic.Values.Sum(i => i.amount));
+
+        server.Dispose();
+        Click("MainPanel/BackpackBtn");
+        EngineHost.Drag(Find(Backpack + "BackpackBtn/Icon"), EngineHost.ScreenPoint(Find("MainPanel/Node1Btn")));
+        See("服务器走丢了");
+        Assert.True(Until(() => !Find("MainPanel").GetComponent<MainPanel>().mask.activeSelf));
     }
 
     [Fact]
