@@ -280,10 +280,14 @@ public class JobTests : Play
     public void J15_SessionGoneReturnsToLogin()
     {
         EnterMain();
+        DrawTen();
         Server("/LoginUserOut");
         EngineHost.SendFocus(false);
         See("LoginPanel");
         Assert.DoesNotContain("MainPanel", Screen);
+        LogIn("13800000000", "123456");
+        See("MainPanel");
+        Assert.Empty(UserData.useritemDic);
     }
 
     [Fact]

@@ -141,6 +141,7 @@ namespace Hotfix
                 var result = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
                 if (string.IsNullOrEmpty((string)result.message))
                 {
+                    UserData.useritemDic.Clear();
                     yield break;
                 }
                 else
