@@ -128,7 +128,7 @@ public class BackpackBtn : MonoBehaviour
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/AddBusinessItemData?itemId=" + data.itemId + "&amount=" + data.amount + "&price=" + 100);
 
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
 
         // A connection failure or an HTTP error status shows the red tip and logs the error.

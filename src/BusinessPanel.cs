@@ -63,7 +63,7 @@ public class BusinessPanel : MonoBehaviour
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetMarketBusinessItemData");
 
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
 
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -101,7 +101,7 @@ public class BusinessPanel : MonoBehaviour
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetBusinessItemData");
 
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
 
         // A connection failure or an HTTP error status shows the red tip, logs the error and adds

@@ -277,9 +277,7 @@ public class ComposePanel : MonoBehaviour
         //先重新获取金币
         yield return StartCoroutine(Util.SetMoney());
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/Compose?itemId=" + data.id);
-        UnityWebRequest webRequest;
-
-        webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)

@@ -54,8 +54,7 @@ public class CreateUserPanel : MonoBehaviour
         //发送给我们的服务器，向数据库插入一条账号数据
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RegisterUser");
 
-        UnityWebRequest webRequest;
-        webRequest = UnityWebRequest.Post(url, form);
+        using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)

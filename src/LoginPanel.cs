@@ -80,8 +80,7 @@ public class LoginPanel : MonoBehaviour
         form.AddField("version", assetManager.LoadAssetData<TextAsset>("Version", ".txt", false, true, "Text").text);
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/CheckServerVersion");
 
-        UnityWebRequest webRequest;
-        webRequest = UnityWebRequest.Post(url, form);
+        using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -111,9 +110,7 @@ public class LoginPanel : MonoBehaviour
     public IEnumerator UserStatus()
     {
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/");
-        UnityWebRequest webRequest;
-
-        webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -151,8 +148,7 @@ public class LoginPanel : MonoBehaviour
         form.AddField("password", passwordInput.text);
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/LoginAccount");
 
-        UnityWebRequest webRequest;
-        webRequest = UnityWebRequest.Post(url, form);
+        using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -197,8 +193,7 @@ public class LoginPanel : MonoBehaviour
         form.AddField("accountId", UserData.accountId);
         string url = System.Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/LoginUser");
 
-        UnityWebRequest webRequest;
-        webRequest = UnityWebRequest.Post(url, form);
+        using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)

@@ -106,7 +106,7 @@ public class LotteryPanel : MonoBehaviour
         var url = "http://" + Util.gameIP + ":" + Util.gamePort + "/GetLottery?amount=" +
                   amount;
         url = System.Uri.EscapeUriString(url);
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {

@@ -597,7 +597,7 @@ public class MainPanel : MonoBehaviour
     {
         yield return StartCoroutine(Util.SetMoney());
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/UseUserItem?" + "node=" + node + "&userItemId=" + drag.data.id);
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
@@ -628,7 +628,7 @@ public class MainPanel : MonoBehaviour
     public IEnumerator RemoveNode(int node)
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RemoveNode?" + "node=" + node);
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
@@ -694,7 +694,7 @@ public class MainPanel : MonoBehaviour
     public IEnumerator GetOfflineMoney()
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetOfflineMoney");
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
@@ -718,7 +718,7 @@ public class MainPanel : MonoBehaviour
     public static IEnumerator HeartBeat()
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/HeartBeat");
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {

@@ -28,7 +28,7 @@ public class RankingPanel : MonoBehaviour
     {
         string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/GetRankingData?type=money");
 
-        UnityWebRequest webRequest = UnityWebRequest.Get(url);
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url);
 
         yield return webRequest.SendWebRequest();
 

@@ -54,7 +54,7 @@ public class RegisterPanel : MonoBehaviour
             //传入默认http请求协议必须为小写
             string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RegisterAccount");
 
-            UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
+            using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
             yield return webRequest.SendWebRequest();
 
@@ -101,7 +101,7 @@ public class RegisterPanel : MonoBehaviour
                 //传入默认http请求协议必须为小写
                 string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/CheckCode");
 
-                UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
+                using UnityWebRequest webRequest = UnityWebRequest.Post(url, form);
 
                 yield return webRequest.SendWebRequest();
 

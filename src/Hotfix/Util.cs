@@ -20,7 +20,7 @@ namespace Hotfix
         public static IEnumerator LoginUserOut()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/LoginUserOut");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -48,7 +48,7 @@ namespace Hotfix
         public static IEnumerator GetUserData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetUserData");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -69,7 +69,7 @@ namespace Hotfix
         public static IEnumerator GetLotteryPoolData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetLotteryPoolData?level="+UserData.userData.level);
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -89,7 +89,7 @@ namespace Hotfix
         public static IEnumerator GetAllItemData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetAllItemData");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -109,7 +109,7 @@ namespace Hotfix
         public static IEnumerator GetItemData(int itemId)
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetItemData?itemId="+itemId);
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -129,7 +129,7 @@ namespace Hotfix
         public static IEnumerator GetUserItemData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetUserItemData");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -157,7 +157,7 @@ namespace Hotfix
         public static IEnumerator GetComposeData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetComposeData");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -178,7 +178,7 @@ namespace Hotfix
         public static IEnumerator GetLotteryItemData()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/GetLotteryItemData?lotteryPoolId="+UserData.lotteryPoolData.id);
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -200,7 +200,7 @@ namespace Hotfix
         public static IEnumerator SetMoney()
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/SetMoney?money="+UserData.userData.money);
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {
@@ -221,7 +221,7 @@ namespace Hotfix
         public static IEnumerator HeartBeat<T>(this T self)where T:MonoBehaviour
         {
             var uri = System.Uri.EscapeUriString("http://"+gameIP+":"+gamePort+"/HeartBeat");
-            UnityWebRequest webRequest = UnityWebRequest.Get(uri);
+            using UnityWebRequest webRequest = UnityWebRequest.Get(uri);
             yield return webRequest.SendWebRequest();
             if (webRequest.isNetworkError || webRequest.isHttpError)
             {

@@ -13,7 +13,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; } = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10), DefaultRequestHeaders = { ConnectionClose = true } };
         string url;
@@ -34,6 +34,9 @@ namespace UnityEngine.Networking
             task = Send();
             return new UnityWebRequestAsyncOperation(this);
         }
+
+        /// <summary>Nothing to release: the stand-in reads the whole reply into downloadHandler at once.</summary>
+        public void Dispose() { }
 
         async Task Send()
         {
