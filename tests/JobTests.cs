@@ -1,4 +1,4 @@
-// One test a job of shared/JOBS.md, through the game's own classes as the program joins them.
+// One test a job, through the game's own classes as the program joins them.
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -11,7 +11,7 @@ using Xunit;
 public class JobTests : Play
 {
     [Fact]
-    public void J1_StartShowsLoadThenLoginWithTheSavedAccount()
+    public void StartShowsLoadThenLoginWithTheSavedAccount()
     {
         File.WriteAllText(Path.Combine(Directory.CreateDirectory(Application.persistentDataPath).FullName, "userData.json"),
             "{\"account\":\"13800000000\",\"password\":\"123456\"}");
@@ -26,7 +26,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J1_VersionMismatchTipsThenQuitsAfterTwoSeconds()
+    public void VersionMismatchTipsThenQuitsAfterTwoSeconds()
     {
         server.version = "2.0.0";
         Launch();
@@ -38,7 +38,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J1_LiveSessionGoesStraightToMain()
+    public void LiveSessionGoesStraightToMain()
     {
         Server("/LoginAccount?account=13800000000&password=123456");
         Launch();
@@ -48,7 +48,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J2_RegisterAnAccount()
+    public void RegisterAnAccount()
     {
         Launch();
         See("LoginPanel");
@@ -66,7 +66,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J3_LogInSavesTheAccountAndOpensMain()
+    public void LogInSavesTheAccountAndOpensMain()
     {
         Launch();
         See("LoginPanel");
@@ -83,7 +83,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J3_J4_FirstLogInCreatesACharacter()
+    public void FirstLogInCreatesACharacter()
     {
         Server("/CheckCode?phone=13911111111&password=pw&code=1&checkCode=1");
         Launch();
@@ -102,7 +102,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J5_MainScreenEarnsEverySecondAndFadesTheScene()
+    public void MainScreenEarnsEverySecondAndFadesTheScene()
     {
         EnterMain();
         Assert.Equal("Alice | 公司名称：ACME | 等级：1 | 经验：0", TextOf("MainPanel/Tips/Info1"));
@@ -119,7 +119,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J6_J7_PutAnItemOnANodeAndTakeItOff()
+    public void PutAnItemOnANodeAndTakeItOff()
     {
         EnterMain();
         DrawTen();
@@ -141,7 +141,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J8_BackpackListsOwnedItems()
+    public void BackpackListsOwnedItems()
     {
         EnterMain();
         DrawTen();
@@ -159,7 +159,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J9_LotteryDrawsPaysAndLevelsUp()
+    public void LotteryDrawsPaysAndLevelsUp()
     {
         EnterMain();
         Click("MainPanel/LotteryBtn");
@@ -177,7 +177,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J10_ComposeTwoItemsIntoTheProduct()
+    public void ComposeTwoItemsIntoTheProduct()
     {
         EnterMain();
         DrawTen();
@@ -198,7 +198,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J11_RankingListsUsersByMoney()
+    public void RankingListsUsersByMoney()
     {
         EnterMain();
         Click("MainPanel/RankingBtn");
@@ -211,7 +211,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J12_BusinessListsMyOffersAndTheMarkets()
+    public void BusinessListsMyOffersAndTheMarkets()
     {
         EnterMain();
         DrawTen();
@@ -237,7 +237,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J13_OfflineEarningsAndTheirDouble()
+    public void OfflineEarningsAndTheirDouble()
     {
         EnterMain();
         DrawTen();
@@ -264,7 +264,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J14_AdBonusAddsHalfAnHourOfGain()
+    public void AdBonusAddsHalfAnHourOfGain()
     {
         EnterMain();
         DrawTen();
@@ -277,7 +277,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_SessionGoneReturnsToLogin()
+    public void SessionGoneReturnsToLogin()
     {
         EnterMain();
         DrawTen();
@@ -291,7 +291,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_ServerUnreachableShowsATip()
+    public void ServerUnreachableShowsATip()
     {
         EnterMain();
         server.Dispose();
@@ -300,7 +300,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J16_MarketAndBankOpenAndClose()
+    public void MarketAndBankOpenAndClose()
     {
         EnterMain();
         foreach (var name in new[] { "Market", "Bank" })
@@ -313,7 +313,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J17_TextLogShowsThenClears()
+    public void TextLogShowsThenClears()
     {
         Launch();
         EngineHost.RunFrame(0.05f);
@@ -326,7 +326,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J18_LogOutQuitsOnlyWhenLoggedIn()
+    public void LogOutQuitsOnlyWhenLoggedIn()
     {
         Launch();
         See("LoginPanel");
@@ -341,7 +341,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J19_ItemLookupAddsOrReplacesTheItem()
+    public void ItemLookupAddsOrReplacesTheItem()
     {
         Launch();
         See("LoginPanel");
@@ -353,7 +353,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J20_CameraFollowsTheTargetInsideTheMap()
+    public void CameraFollowsTheTargetInsideTheMap()
     {
         var map = new GameObject("Map") { tag = "Map" };
         map.AddComponent<BoxCollider2D>().size = new Vector2(40, 20);
@@ -372,7 +372,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J21_SocketSendArrivesLengthPrefixed()
+    public void SocketSendArrivesLengthPrefixed()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
