@@ -1,9 +1,6 @@
 /*
  * Holds one trade offer between two users: item, amount and price.
  */
-using System.Net.WebSockets;
-
-
 public class BusinessItemDTO
 {
     public int id;

@@ -2,9 +2,6 @@
  * Holds one crafting recipe: two input items, the product and a success rate.
  */
 using System;
-using System.Net.WebSockets;
-
-using System;
 
 [System.Serializable]
 public class ComposeDTO

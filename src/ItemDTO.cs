@@ -3,8 +3,6 @@
  * pick a display colour.
  */
 using System;
-using System.Net.WebSockets;
-using System;
 
 [System.Serializable]
 public class ItemDTO

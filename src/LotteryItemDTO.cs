@@ -2,9 +2,6 @@
  * Holds one lottery entry: an item, its probability and its pool.
  */
 using System;
-using System.Net.WebSockets;
-
-using System;
 
 [System.Serializable]
 public class LotteryItemDTO

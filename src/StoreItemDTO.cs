@@ -2,9 +2,6 @@
  * Holds one store listing: item, price and stack size.
  */
 using System;
-using System.Net.WebSockets;
-
-using System;
 
 [System.Serializable]
 public class StoreItemDTO

@@ -3,9 +3,6 @@
  * login details; the player's level decides which recipe products are shown.
  */
 using System;
-using System.Net.WebSockets;
-
-using System;
 
 [Serializable]
 public class UserDTO

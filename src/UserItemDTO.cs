@@ -2,9 +2,6 @@
  * Holds how many of one item a user owns.
  */
 using System;
-using System.Net.WebSockets;
-
-using System;
 
 [System.Serializable]
 public class UserItemDTO
