@@ -389,21 +389,21 @@ public class MainPanel : MonoBehaviour
     //设置节点
     public void SetNode(BackpackDrag drag)
     {
-        bool flag = false;
-        List<Vector3> output = new List<Vector3>();
+        bool placed = false;
+        List<Vector3> distances = new List<Vector3>();
         RectTransform rect = drag.transform as RectTransform;
-        output.Add(ComputeNode(node1Btn.image.rectTransform, rect.localPosition));
-        output.Add(ComputeNode(node2Btn.image.rectTransform, rect.localPosition));
-        output.Add(ComputeNode(node3Btn.image.rectTransform, rect.localPosition));
-        output.Add(ComputeNode(node4Btn.image.rectTransform, rect.localPosition));
-        output.Add(ComputeNode(node5Btn.image.rectTransform, rect.localPosition));
-        foreach (Vector3 distance in output)
+        distances.Add(ComputeNode(node1Btn.image.rectTransform, rect.localPosition));
+        distances.Add(ComputeNode(node2Btn.image.rectTransform, rect.localPosition));
+        distances.Add(ComputeNode(node3Btn.image.rectTransform, rect.localPosition));
+        distances.Add(ComputeNode(node4Btn.image.rectTransform, rect.localPosition));
+        distances.Add(ComputeNode(node5Btn.image.rectTransform, rect.localPosition));
+        foreach (Vector3 distance in distances)
         {
             if (distance.x < 200 && distance.y < 100)
             {
-                for (int i = 0; i < output.Count; i++)
+                for (int i = 0; i < distances.Count; i++)
                 {
-                    if (output[i].z == (int)output.Select(data => data.z).Min())
+                    if (distances[i].z == distances.Select(data => data.z).Min())
                     {
                         switch (i)
                         {
@@ -453,7 +453,7 @@ public class MainPanel : MonoBehaviour
                                 }
                                 break;
                         }
-                        flag = true;
+                        placed = true;
                         SetMask(true);
                         GameUtil.SafeDestroy(drag.gameObject);
                         StartCoroutine(UseUserItem(i, drag));
@@ -462,7 +462,7 @@ public class MainPanel : MonoBehaviour
                 }
             }
         }
-        if (!flag)
+        if (!placed)
         {
             SetMask(false);
             GameUtil.SafeDestroy(drag.gameObject);
@@ -471,9 +471,9 @@ public class MainPanel : MonoBehaviour
 
     public Vector3 ComputeNode(RectTransform rect, Vector3 localPosition)
     {
-        Vector3 vector = rect.localPosition - localPosition;
-        int x = Mathf.Abs((int)vector.x);
-        int y = Mathf.Abs((int)vector.y);
+        Vector3 offset = rect.localPosition - localPosition;
+        int x = Mathf.Abs((int)offset.x);
+        int y = Mathf.Abs((int)offset.y);
         return new Vector3(x, y, x + y);
     }
 
@@ -596,7 +596,7 @@ public class MainPanel : MonoBehaviour
     public IEnumerator UseUserItem(int node, BackpackDrag drag)
     {
         yield return StartCoroutine(Util.SetMoney());
-        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/UseUserItem?" + "node=" + node + "&userItemId=" + drag.data.id);
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/UseUserItem?node=" + node + "&userItemId=" + drag.data.id);
         using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
@@ -627,7 +627,7 @@ public class MainPanel : MonoBehaviour
     //移除节点请求
     public IEnumerator RemoveNode(int node)
     {
-        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RemoveNode?" + "node=" + node);
+        string url = Uri.EscapeUriString("http://" + Util.gameIP + ":" + Util.gamePort + "/RemoveNode?node=" + node);
         using UnityWebRequest webRequest = UnityWebRequest.Get(url);
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
