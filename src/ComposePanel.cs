@@ -139,26 +139,26 @@ public class ComposePanel : MonoBehaviour
         //判断稀有度
         if (data1.rarity > UserData.userData.level && data2.rarity > UserData.userData.level)
         {
-            item1Image.color = new Color(0.98039216f, 0.19607843f, 0.19607843f, 1f);
+            item1Image.color = new Color(250 / 255f, 50 / 255f, 50 / 255f, 1);
             item1InfoText.text += "<color=#FA3232>??????</color>";
-            info2Text.text = $"??????";
+            info2Text.text = "??????";
             
-            item2Image.color = new Color(0.98039216f, 0.19607843f, 0.19607843f, 1f);
+            item2Image.color = new Color(250 / 255f, 50 / 255f, 50 / 255f, 1);
             item2InfoText.text += "<color=#FA3232>??????</color>";
-            info2Text.text = $"??????";
+            info2Text.text = "??????";
             
-            item3Image.color = new Color(0.98039216f, 0.19607843f, 0.19607843f, 1f); 
+            item3Image.color = new Color(250 / 255f, 50 / 255f, 50 / 255f, 1); 
             item3InfoText.text += "<color=#FA3232>??????</color>";
-            info2Text.text = $"??????";
-            item1AmountText.text = $"解析失败";
-            item2AmountText.text = $"解析失败";
+            info2Text.text = "??????";
+            item1AmountText.text = "解析失败";
+            item2AmountText.text = "解析失败";
             return;
         }
 
         switch (data1.rarity)
         {
             case 1:
-                item1InfoText.text += $"{data1.name}";
+                item1InfoText.text += data1.name;
                 break;
             case 2:
                 item1InfoText.text += $"<color=#00FF00>{data1.name}</color>";
@@ -177,7 +177,7 @@ public class ComposePanel : MonoBehaviour
         switch (data2.rarity)
         {
             case 1:
-                item2InfoText.text += $"{data2.name}";
+                item2InfoText.text += data2.name;
                 break;
             case 2:
                 item2InfoText.text += $"<color=#00FF00>{data2.name}</color>";
@@ -196,7 +196,7 @@ public class ComposePanel : MonoBehaviour
         switch (data3.rarity)
         {
             case 1:
-                item3InfoText.text += $"{data3.name}";
+                item3InfoText.text += data3.name;
                 break;
             case 2:
                 item3InfoText.text += $"<color=#00FF00>{data3.name}</color>";
@@ -212,14 +212,14 @@ public class ComposePanel : MonoBehaviour
                 break;
         }
 
-        ItemDTO temp1 = null;
-        ItemDTO temp2 = null;
+        ItemDTO ownedItem1 = null;
+        ItemDTO ownedItem2 = null;
         
         foreach (var item in UserData.useritemDic.Values)
         {
             if (item.itemId == data1.id)
             {
-                temp1 = data1;
+                ownedItem1 = data1;
                 item1AmountText.text = $"持有\n{item.amount}";
                 item1Image.color = Color.green;
             }
@@ -229,26 +229,26 @@ public class ComposePanel : MonoBehaviour
         {
             if (item.itemId == data2.id)
             {
-                temp2 = data2;
+                ownedItem2 = data2;
                 item2AmountText.text = $"持有\n{item.amount}";
                 item2Image.color = Color.green;
             }
         }
 
-        if (temp1 == null || temp2 == null)
+        if (ownedItem1 == null || ownedItem2 == null)
         {
-            if (temp1 == null)
+            if (ownedItem1 == null)
             {
                 item1Image.color = Color.white;
-                item1AmountText.text = $"数量不足";
-                info2Text.text = $"材料不足\n------";
+                item1AmountText.text = "数量不足";
+                info2Text.text = "材料不足\n------";
             }
 
-            if (temp2 == null)
+            if (ownedItem2 == null)
             {
                 item2Image.color = Color.white;
-                item2AmountText.text = $"数量不足";
-                info2Text.text = $"材料不足\n------";
+                item2AmountText.text = "数量不足";
+                info2Text.text = "材料不足\n------";
             }
 
             item3Image.color = Color.white;
@@ -284,7 +284,7 @@ public class ComposePanel : MonoBehaviour
         {
             backBtn.interactable = true;
             composeBtn.interactable = true;
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else
@@ -294,28 +294,27 @@ public class ComposePanel : MonoBehaviour
             var serverObject = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
             if (string.IsNullOrEmpty((string)serverObject.message))
             {
-                tipsManager.OpenTips($"<color=#FA3232><size=40>------合成失败------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#FA3232><size=40>------合成失败------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                 yield break;
             }
-            var codeDTO =
-                JsonMapper.ToObject<ItemDTO>((string)serverObject.message);
+            var product = JsonMapper.ToObject<ItemDTO>((string)serverObject.message);
             //判断合成品质成功后的颜色显示
-            switch (codeDTO.rarity)
+            switch (product.rarity)
             {
                 case 1:
-                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><size=40>{codeDTO.name}</size><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><size=40>{product.name}</size><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                     break;
                 case 2:
-                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#00FF00><size=40>{codeDTO.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#00FF00><size=40>{product.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                     break;
                 case 3:
-                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#32C8FA><size=40>{codeDTO.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#32C8FA><size=40>{product.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                     break;
                 case 4:
-                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#FFFF00><size=40>{codeDTO.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#FFFF00><size=40>{product.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                     break;
                 case 5:
-                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#FA3232><size=40>{codeDTO.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                    tipsManager.OpenTips($"<color=#00FF00><size=40>------</size></color><color=#FA3232><size=40>{product.name}</size></color><color=#00FF00><size=40>------</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                     break;
             }
             yield return StartCoroutine(Util.GetUserData());
@@ -325,7 +324,7 @@ public class ComposePanel : MonoBehaviour
             for (int i = 0; i < UserData.composeDic.Values.Count; i++)
             {
                 composeList[i].InitBtn(UserData.composeDic.Values.ToList()[i]);
-                if (composeList[i].data.productId == codeDTO.id)
+                if (composeList[i].data.productId == product.id)
                 {
                     composeList[i].OnComposeBtn();
                 }

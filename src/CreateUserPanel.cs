@@ -59,7 +59,7 @@ public class CreateUserPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else
@@ -70,11 +70,11 @@ public class CreateUserPanel : MonoBehaviour
             {
                 panelManager.OpenPanel(PanelType.Login);
                 OnHidePanel();
-                tipsManager.OpenTips($"<color=#00FF00><size=40>注册成功</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#00FF00><size=40>注册成功</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             }
             else
             {
-                tipsManager.OpenTips($"<color=#FFFF00><size=40>注册失败</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#FFFF00><size=40>注册失败</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             }
         }
     }

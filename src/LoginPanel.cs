@@ -85,7 +85,7 @@ public class LoginPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else
@@ -98,7 +98,7 @@ public class LoginPanel : MonoBehaviour
             }
             else
             {
-                tipsManager.OpenTips($"<color=#FFFF00><size=40>请使用新版本登录</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#FFFF00><size=40>请使用新版本登录</size></color>",new Vector2(0,600),new Vector2(0,320),2);
                 timerManager.TimerStart(2, () =>
                 {
                     Application.Quit();
@@ -115,7 +115,7 @@ public class LoginPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else
@@ -153,7 +153,7 @@ public class LoginPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else
@@ -177,11 +177,11 @@ public class LoginPanel : MonoBehaviour
                 gameDataManager.SaveUserData("userData");
                 UserData.accountId = (int)serverObject.message;
                 StartCoroutine(LoginUser());
-                tipsManager.OpenTips($"<color=#00FF00><size=40>登录成功</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#00FF00><size=40>登录成功</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             }
             else
             {
-                tipsManager.OpenTips($"<color=#FFFF00><size=40>登录失败</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+                tipsManager.OpenTips("<color=#FFFF00><size=40>登录失败</size></color>",new Vector2(0,600),new Vector2(0,320),2);
 
             }
         }
@@ -198,7 +198,7 @@ public class LoginPanel : MonoBehaviour
         yield return webRequest.SendWebRequest();
         if (webRequest.isNetworkError || webRequest.isHttpError)
         {
-            tipsManager.OpenTips($"<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
+            tipsManager.OpenTips("<color=#FA3232><size=40>服务器走丢了</size></color>",new Vector2(0,600),new Vector2(0,320),2);
             print(webRequest.error);
         }
         else

@@ -43,7 +43,7 @@ public class LotteryBtn : MonoBehaviour
         switch (item.rarity)
         {
             case 1:
-                infoText.text += $"{item.name}";
+                infoText.text += item.name;
                 rarityText.text = $"稀有度\n{item.rarity}";
                 break;
             case 2:
