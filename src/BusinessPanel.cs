@@ -32,12 +32,12 @@ public class BusinessPanel : MonoBehaviour
         moneyText = GameUtil.GetChildComponent<Text>(gameObject, "Money");
         content = GameUtil.GetChildGameObject(gameObject, "Scroll View", "Viewport", "Content");
 
-        Button button1 = GameUtil.GetChildComponent<Button>(gameObject, "MarketBusinessBtn");
-        button1.onClick.AddListener(OnGetMarketBusinessItemDataBtn);
-        Button button2 = GameUtil.GetChildComponent<Button>(gameObject, "UserBtn");
-        button2.onClick.AddListener(OnGetBusinessItemDataBtn);
-        Button button3 = GameUtil.GetChildComponent<Button>(gameObject, "BackBtn");
-        button3.onClick.AddListener(OnHidePanel);
+        Button marketBusinessBtn = GameUtil.GetChildComponent<Button>(gameObject, "MarketBusinessBtn");
+        marketBusinessBtn.onClick.AddListener(OnGetMarketBusinessItemDataBtn);
+        Button userBtn = GameUtil.GetChildComponent<Button>(gameObject, "UserBtn");
+        userBtn.onClick.AddListener(OnGetBusinessItemDataBtn);
+        Button backBtn = GameUtil.GetChildComponent<Button>(gameObject, "BackBtn");
+        backBtn.onClick.AddListener(OnHidePanel);
 
         // Money is read only once, here, so later changes are not shown until the panel is built
         // again.
@@ -76,9 +76,9 @@ public class BusinessPanel : MonoBehaviour
             // The reply is a SocketModel JSON object whose message holds the offer array as a JSON
             // string, so the text is parsed twice.
             SocketModel model = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
-            foreach (Transform go in content.transform)
+            foreach (Transform child in content.transform)
             {
-                GameUtil.SafeDestroy(go.gameObject);
+                GameUtil.SafeDestroy(child.gameObject);
             }
             // The cast requires message to be a string or null; an empty or missing message adds
             // no entries.
@@ -114,9 +114,9 @@ public class BusinessPanel : MonoBehaviour
         else
         {
             SocketModel model = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
-            foreach (Transform go in content.transform)
+            foreach (Transform child in content.transform)
             {
-                GameUtil.SafeDestroy(go.gameObject);
+                GameUtil.SafeDestroy(child.gameObject);
             }
             if (!string.IsNullOrEmpty((string)model.message))
             {

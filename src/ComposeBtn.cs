@@ -42,10 +42,9 @@ public class ComposeBtn : MonoBehaviour
 
         //初始化Btn信息
         ItemDTO itemData = UserData.itemDic[data.productId];
-        int type = itemData.type;
         // A type other than 1 or 2 leaves the old infoText in place, and the name below is
         // appended to it.
-        switch (type)
+        switch (itemData.type)
         {
             case 1:
                 infoText.text = "<color=#0096FF>科技产品</color>\n";
@@ -63,8 +62,7 @@ public class ComposeBtn : MonoBehaviour
         }
         else
         {
-            int rarity = itemData.rarity;
-            switch (rarity)
+            switch (itemData.rarity)
             {
                 case 1:
                     infoText.text += itemData.name;

@@ -47,10 +47,10 @@ public class LotteryPanel : MonoBehaviour
         lottery1Btn.onClick.AddListener(OnLottery1Btn);
         lottery2Btn.onClick.AddListener(OnLottery2Btn);
 
-        foreach (var x in UserData.lotteryItemList)
+        foreach (var lotteryItem in UserData.lotteryItemList)
         {
             var go = Model.IO.assetManager.LoadGameObject("LotteryBtn", false, true, content.transform, "UI", "Btn");
-            GameUtil.AddComponent<LotteryBtn>(go).InitBtn(x);
+            GameUtil.AddComponent<LotteryBtn>(go).InitBtn(lotteryItem);
         }
 
         info1Text.text = "卡池：" + UserData.lotteryPoolData.id + "\n" +
@@ -123,8 +123,7 @@ public class LotteryPanel : MonoBehaviour
             backBtn.interactable = true;
             lottery1Btn.interactable = true;
             lottery2Btn.interactable = true;
-            var responseJson = webRequest.downloadHandler.text;
-            var response = JsonMapper.ToObject<SocketModel>(responseJson);
+            var response = JsonMapper.ToObject<SocketModel>(webRequest.downloadHandler.text);
 
             if (string.IsNullOrEmpty((string)response.message))
             {
@@ -135,29 +134,29 @@ public class LotteryPanel : MonoBehaviour
                 yield break;
             }
 
-            var arr = JsonMapper.ToObject<int[]>((string)response.message);
+            var itemIds = JsonMapper.ToObject<int[]>((string)response.message);
             GameUtil.GetComponent<PrizePanel>(Hotfix.IO.panelManager.OpenPanel(PanelType.Prize).container)
-                .InitPanel(arr);
+                .InitPanel(itemIds);
 
-            var lv = UserData.userData.level;
+            var oldLevel = UserData.userData.level;
             yield return StartCoroutine(Util.GetUserData());
             RefreshMoney();
             yield return StartCoroutine(Util.GetUserItemData());
-            if (lv != UserData.userData.level)
+            if (oldLevel != UserData.userData.level)
             {
                 yield return StartCoroutine(Util.GetLotteryPoolData());
                 yield return StartCoroutine(Util.GetComposeData());
                 yield return StartCoroutine(Util.GetLotteryItemData());
 
-                foreach (Transform go in content.transform)
+                foreach (Transform child in content.transform)
                 {
-                    GameUtil.SafeDestroy(go.gameObject);
+                    GameUtil.SafeDestroy(child.gameObject);
                 }
 
-                foreach (var x in UserData.lotteryItemList)
+                foreach (var lotteryItem in UserData.lotteryItemList)
                 {
                     var go = Model.IO.assetManager.LoadGameObject("LotteryBtn", false, true, content.transform, "UI", "Btn");
-                    GameUtil.AddComponent<LotteryBtn>(go).InitBtn(x);
+                    GameUtil.AddComponent<LotteryBtn>(go).InitBtn(lotteryItem);
                 }
             }
 

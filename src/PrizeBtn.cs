@@ -26,10 +26,10 @@ public class PrizeBtn : MonoBehaviour
         switch (data.type)
         {
             case 1:
-                infoText.text = ("<color=#0096FF>科技产品</color>\n");
+                infoText.text = "<color=#0096FF>科技产品</color>\n";
                 break;
             case 2:
-                infoText.text = ("<color=#FF6400>饮食产品</color>\n");
+                infoText.text = "<color=#FF6400>饮食产品</color>\n";
                 break;
         }
 
@@ -39,19 +39,19 @@ public class PrizeBtn : MonoBehaviour
                 infoText.text += data.name;
                 break;
             case 2:
-                infoText.text += ("<color=#00FF00>" + data.name + "</color>");
+                infoText.text += "<color=#00FF00>" + data.name + "</color>";
                 break;
             case 3:
-                infoText.text += ("<color=#32C8FA>" + data.name + "</color>");
+                infoText.text += "<color=#32C8FA>" + data.name + "</color>";
                 break;
             case 4:
-                infoText.text += ("<color=#FFFF00>" + data.name + "</color>");
+                infoText.text += "<color=#FFFF00>" + data.name + "</color>";
                 break;
             case 5:
-                infoText.text += ("<color=#FA3232>" + data.name + "</color>");
+                infoText.text += "<color=#FA3232>" + data.name + "</color>";
                 break;
         }
 
-        amountText.text = (" * " + amount);
+        amountText.text = " * " + amount;
     }
 }
